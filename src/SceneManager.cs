@@ -804,7 +804,7 @@ public class SceneManager : MonoBehaviour {
 
 					SoundManager.Instance.Play_SavePicture ();
 
-					string path2 = Share.ReturnGalleryFolder ();
+					string path2 = TakeScreenShotAndSave.ReturnGalleryFolder ();
 					
 					Debug.Log ("NAIL path2 " + path2);
 					if (path2 != string.Empty) {
@@ -837,7 +837,7 @@ public class SceneManager : MonoBehaviour {
 					}
 
 					// This runs even on the empty-path branch, so it can receive an empty path.
-					Share.RefreshGalleryFolder (path2);
+					TakeScreenShotAndSave.RefreshGalleryFolder (path2);
 				}
 				Destroy (texture);
 			}
@@ -932,7 +932,7 @@ public class SceneManager : MonoBehaviour {
 					}
 					SoundManager.Instance.Play_SavePicture ();
 
-					string path2 = Share.ReturnGalleryFolder ();
+					string path2 = TakeScreenShotAndSave.ReturnGalleryFolder ();
 
 					if (path2 != string.Empty) {
 						try {
@@ -960,7 +960,7 @@ public class SceneManager : MonoBehaviour {
 						GameObject.Find ("Canvas").GetComponent<MenuManager> ().ShowPopUpDialogTitleText ("PICTURE NOT SAVED");
 						GameObject.Find ("Canvas").GetComponent<MenuManager> ().ShowPopUpDialogCustomMessageText ("Galery folder could not be found.");
 					}
-					Share.RefreshGalleryFolder (path2);
+					TakeScreenShotAndSave.RefreshGalleryFolder (path2);
 				}
 				hasControl = true;
 				Destroy (texture);
@@ -1601,7 +1601,7 @@ public class SceneManager : MonoBehaviour {
 					byte[] bytes = texture.EncodeToPNG ();
 					File.WriteAllBytes (Application.persistentDataPath + "/NailSalonManicureforGirls/"+dateTime+".png" , bytes);
 
-					string path2 = Share.ReturnGalleryFolder ();
+					string path2 = TakeScreenShotAndSave.ReturnGalleryFolder ();
 					Debug.Log ("NAIL path2 " + path2);
 					if (path2 != string.Empty) {
 						try {
@@ -1628,7 +1628,7 @@ public class SceneManager : MonoBehaviour {
 						GameObject.Find ("Canvas").GetComponent<MenuManager> ().ShowPopUpDialogTitleText ("PICTURE NOT SAVED");
 						GameObject.Find ("Canvas").GetComponent<MenuManager> ().ShowPopUpDialogCustomMessageText ("Galery folder could not be found.");
 					}
-					Share.RefreshGalleryFolder (path2);
+					TakeScreenShotAndSave.RefreshGalleryFolder (path2);
 
 					panelFingerSelection.SetActive (true);
 					cameraPanel.SetActive (false);

@@ -133,7 +133,7 @@ public class SoundManager : MonoBehaviour {
 	public void Play_StickerApply()
 	{
 		if ((stickerApply.clip != null) && (soundOn == 1))
-			buttonClick.Play ();
+			stickerApply.Play ();
 	}
 	
 	public void Play_CopyDesign() {

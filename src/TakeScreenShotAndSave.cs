@@ -54,7 +54,7 @@ public class TakeScreenShotAndSave : MonoBehaviour {
         StartCoroutine(TakeScreenShot());
     }
 
-    private string ReturnGalleryFolder()
+    public static string ReturnGalleryFolder()
     {
 #if UNITY_ANDROID
         if (Application.platform == RuntimePlatform.Android)
@@ -78,7 +78,7 @@ public class TakeScreenShotAndSave : MonoBehaviour {
         return string.Empty;
     }
 
-    public void RefreshGalleryFolder(string path) {
+    public static void RefreshGalleryFolder(string path) {
 #if UNITY_ANDROID
         if (Application.platform == RuntimePlatform.Android)
         {
@@ -168,5 +168,6 @@ public class TakeScreenShotAndSave : MonoBehaviour {
     }
 
     public void OpenCameraScreenshotPopUp() {
+        CameraScreenshotPopUp.SetActive(true);
     }
 }

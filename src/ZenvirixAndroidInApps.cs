@@ -37,8 +37,8 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("nail_flags2"))
 		{
-			string data2 = PlayerPrefs.GetString("nail_flags2");
-			if (data2 == "1")
+			int data2 = PlayerPrefs.GetInt("nail_flags2");
+			if (data2 == 1)
 			{
 				costumizedSalonStatus = 0;
 			}
