@@ -87,7 +87,7 @@ public class DailyRewardItem : MonoBehaviour {
 						
 							if (NailsGameManager.nailStates [i].type == 2) { 
 								NailsGameManager.nailStates [i].type = 0;
-								item.GetComponent<Image> ().overrideSprite = NailsGameManager.instance.patterns [i];
+								item.GetComponent<Image> ().overrideSprite = NailsGameManager.instance.nailShapes [i];
 								found = true;
 								break;
 							}

@@ -34,6 +34,6 @@ public class DialogSavePictureManager : MonoBehaviour {
 
 	public void SavePicture(Texture2D texture, string path)
 	{
-
+		System.IO.File.WriteAllBytes(path, texture.EncodeToPNG());
 	}
 }

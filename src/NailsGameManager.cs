@@ -651,8 +651,7 @@ public class NailsGameManager : MonoBehaviour
 		}
 			
 		// Config lines containing '#' are skipped. A "%" header chooses the list, and other lines
-		// read "index type". "%SHAPE" sets target 3, which no case handles, so its lines are
-		// ignored.
+		// read "index type".
 		int target = -1;
 
 		string[] sData = itemsConfiguration.text.Split('\n');
@@ -672,7 +671,7 @@ public class NailsGameManager : MonoBehaviour
 						target = 1;
 						break;
 					case "%SHAPE":
-						target = 3;
+						target = 2;
 						break;
 					}
 				}else

@@ -383,7 +383,7 @@ public class WaitingRoomController : MonoBehaviour
 								if(NailsGameManager.nailStates[i].type == 2)
 								{
 									NailsGameManager.nailStates[i].type = 0;
-									rewardItem.GetComponent<Image>().overrideSprite = NailsGameManager.instance.patterns[i];
+									rewardItem.GetComponent<Image>().overrideSprite = NailsGameManager.instance.nailShapes[i];
 									foundLockedItem = true;
 									break;
 								}
