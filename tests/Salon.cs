@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
+// Each test starts from a fresh engine, fresh game statics and an empty data folder.
+public abstract class Salon : IDisposable {
+
+	protected readonly string data = Path.Combine (Path.GetTempPath (), "salon-test-" + Guid.NewGuid ().ToString ("N"));
+
+	protected Salon () {
+		Directory.CreateDirectory (data);
+		EngineHost.Reset ();
+		ResetGameStatics ();
+		EngineHost.PersistentDataPath = data;
+		UnityEngine.Random.InitState (7);
+		Scenes.RegisterAll ();
+	}
+
+	public void Dispose () {
+		EngineHost.Reset ();
+		try { Directory.Delete (data, true); } catch (IOException) { }
+	}
+
+	// The game keeps its state in statics, as a Unity session would: set them back as a new process has them.
+	static void ResetGameStatics () {
+		foreach (Type t in typeof (NailsGameManager).Assembly.GetTypes ()) {
+			if (t.IsGenericTypeDefinition)
+				continue;
+			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly)
+					f.SetValue (null, f.FieldType.IsValueType ? Activator.CreateInstance (f.FieldType) : null);
+			if (t.TypeInitializer == null)
+				continue;
+			// Reflection will not run a type initializer twice: call it from a dynamic method.
+			var run = new DynamicMethod ("Init", null, Type.EmptyTypes, t.Module, true);
+			var il = run.GetILGenerator ();
+			il.Emit (OpCodes.Call, t.TypeInitializer);
+			il.Emit (OpCodes.Ret);
+			((Action)run.CreateDelegate (typeof (Action))) ();
+		}
+	}
+
+	protected static T Find<T> (string path) where T : Component {
+		return GameObject.Find (path).GetComponent<T> ();
+	}
+}
