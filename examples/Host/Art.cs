@@ -24,7 +24,7 @@ public static class Art {
 	}
 	public static Sprite[] Sprites (int n, int w = 64, int h = 64, bool tint = false) {
 		var s = new Sprite[n];
-		for (int i = 0; i < n; i++) s[i] = Sprite (w, h, tint ? new Color (i * .37f % 1, i * .61f % 1, i * .83f % 1) : Color.white, tint);
+		for (int i = 0; i < n; i++) s[i] = Sprite (w, h, tint ? new Color (1 - i * .11f, .3f + i * .09f, .6f) : Color.white, tint);
 		return s;
 	}
 
@@ -110,20 +110,16 @@ public static class Art {
 		var g = Ui ("NativeAd", parent, x, y, 400, 300);
 		var ad = g.AddComponent<FacebookNativeAd> ();
 		ad.loadOnAwake = loadOnAwake;
-		AdView (ad, g.transform);
+		AdView (g.transform, ad);
 		Ui ("Placeholder", g.transform, w: 0);
 		return g;
 	}
-	// The ad view's parts, wired to a FacebookNativeAd or FacebookNativeAdMask (same field names).
-	public static void AdView (MonoBehaviour ad, Transform panel) {
+	// The ad view's parts (child "Ad"), wired to each FacebookNativeAd / FacebookNativeAdMask given (same field names).
+	public static void AdView (Transform panel, params MonoBehaviour[] ads) {
 		var v = Ui ("Ad", panel, w: 0, active: false).transform;
-		Set (ad, "title", Txt ("Title", v));
-		Set (ad, "coverImage", Img ("Cover", v));
-		Set (ad, "iconImage", Img ("Icon", v));
 		var cta = Btn ("CallToAction", v, null, 0, -100);
-		Set (ad, "callToActionButton", cta);
-		Set (ad, "callToAction", Txt ("Text", cta.transform));
-		Set (ad, "adChoices", Img ("AdChoices", v).gameObject.AddComponent<AdChoices> ());
-		Set (ad, "hasCoverImage", true);
+		var f = new object[] { "title", Txt ("Title", v), "coverImage", Img ("Cover", v), "iconImage", Img ("Icon", v), "callToActionButton", cta,
+			"callToAction", Txt ("Text", cta.transform), "adChoices", Img ("AdChoices", v).gameObject.AddComponent<AdChoices> (), "hasCoverImage", true };
+		foreach (var ad in ads) for (int i = 0; i < f.Length; i += 2) Set (ad, (string)f[i], f[i + 1]);
 	}
 }

@@ -69,6 +69,8 @@ public static class Program {
 		for (int n = NailsGameManager.customers.Count; n > 0; n--) {
 			var wait = NailsGameManager.customers.Find (c => c.state == 0);
 			if (wait == null) break;
+			EngineHost.Run (5.5f);
+			foreach (var w in Room.customers) if (w && (w.pointer.activeSelf || w.pointer2.activeSelf)) Say ("Customer " + w.index + " waves: pick me!");
 			var cc = Room.customers[wait.index];
 			var at = cc.button.transform.position;
 			Say ("Tap customer " + wait.index + " at (" + at.x + ", " + at.y + ")");
@@ -81,17 +83,112 @@ public static class Program {
 			Await ("WaitingRoom");
 			var done = NailsGameManager.customers.Find (c => c.index == wait.index);
 			Say ("Customer " + wait.index + ": state " + done.state + ", happiness " + done.happines + " (1 happy, 0 neutral, 2 angry)");
+			if (Scene != "WaitingRoom") break;
 			PrintDay ();
 		}
-		// Everyone served: the clock turns and the next day's customers come in.
-		Until (() => NailsGameManager.cycle != day, 10);
+		// Everyone served: the clock turns and the next day's customers come in; every fifth day a mini game comes first.
+		Until (() => NailsGameManager.cycle != day || Scene.StartsWith ("MiniGame"), 10);
+		if (Scene.StartsWith ("MiniGame")) {
+			MiniGame ();
+			Await ("WaitingRoom");
+			Until (() => NailsGameManager.cycle != day, 10);
+			EngineHost.Run (4);
+			if (Room.rewardMenu.activeSelf) Say ("Mini-game reward shown");
+		}
 		EngineHost.Run (1);
 		PrintDay ();
 	}
 
-	static void PlayLevel () {
-		EngineHost.Run (5);
-		Say ("  (level: TODO)");
-		PaintLevelScene.Scene.SceneExit ();
+	static void MiniGame () {
+		Say ("== " + Scene + " (mini game day)");
+		EngineHost.Frames (2);
+		if (Scene == "MiniGame_2") {
+			// Memory game: the player turns up the ten pairs (the host knows where they lie).
+			var cards = MemoryGameManager.memoryGameManager.cards;
+			for (int i = 0; i < 10; i++) {
+				foreach (var c in cards.Where (c => c.index == i)) EngineHost.Tap (Camera.main.WorldToScreenPoint (c.transform.position));
+				EngineHost.Run (1);
+			}
+			Say ("  pairs found: " + MemoryGameManager.hits + ", won: " + MemoryGameManager.memoryGameManager.youWonText.activeSelf);
+			EngineHost.Tap (MemoryGameManager.memoryGameManager.homeButton.transform.position);
+		} else {
+			// The hidden-object kit's own scripts are not in this code: the host plays their end, reporting the game
+			// done and won as the kit would (the keys the waiting room reads, as MemoryGameManager writes them).
+			PlayerPrefs.SetInt ("nails_mgDone", 1);
+			PlayerPrefs.SetInt ("nails_mgSucess", 1);
+			Say ("  hidden-object game played to its end (kit stand-in)");
+			EngineHost.Tap (GameObject.Find ("Canvas/Back").transform.position);
+		}
 	}
+
+	// A player's visit in the level, through its buttons as the tutorial (first game) lets them be used.
+	static void PlayLevel () {
+		var s = PaintLevelScene.Scene;
+		var p = PaintLevelScene.Paint;
+		var d = NailsGameManager.customers.Find (c => c.index == NailsGameManager.selectedCustomer).demands;
+		Say ("  " + (p.isTutorial ? "tutorial, " : "") + "wishes: " + Wishes (NailsGameManager.customers.Find (c => c.index == NailsGameManager.selectedCustomer)));
+		int f = s.mode == 0 ? 1 : 6;
+		EngineHost.Tap (PaintLevelScene.FingerPoint (f));
+		Say ("  tap finger " + f + ": editing finger " + s.selectedFinger);
+		if (p.isTutorial) { Press ("Demand"); Press ("DemandClose"); }
+		if (Press ("Shape")) Pick (p.shapesItemsHolder, d[0] >= 0 ? d[0] : 1);
+		Say ("  shape " + p.shapeIndex);
+		if (Press ("Color")) {
+			Pick (p.colorItemsHolder, 1);
+			Pick (p.colorItemsHolder, 15);
+			Say ("  colour " + PaintLevelScene.Engine.paintColor);
+			Stroke (.1f, .5f, .9f, .5f);
+		}
+		if (Press ("Pattern")) Pick (p.patternsItemsHolder, d[2] >= 0 ? d[2] : 2);
+		Say ("  brush mode " + PaintLevelScene.Engine.brushMode);
+		Stroke (.5f, .15f, .5f, .85f);
+		if (Press ("Sticker")) Pick (p.stickersItemsHolder, d[1] >= 0 ? d[1] : 1);
+		Say ("  stickers placed: " + p.placedStickers.Count);
+		Press ("Lamp");
+		EngineHost.Run (7.5f);
+		Say ("  lamp used: " + p.isDryLampUsed);
+		Press ("Save");
+		EngineHost.Run (2);
+		Say ("  saved finger " + f + ": state " + s.fingerStates[f] + ", tasks (dried, pattern, sticker, shape) " + string.Join (" ", Enumerable.Range (f * 4, 4).Select (i => s.fingerTasksCompleted[i] ? 1 : 0)));
+		var png = Path.Combine (Application.persistentDataPath, "nail.png");
+		File.WriteAllBytes (png, p.nailsConfiguration[f].paintTexture.EncodeToPNG ());
+		Say ("  painted nail written to " + png);
+		Press ("Copy");
+		EngineHost.Tap (PaintLevelScene.FingerPoint (f));
+		for (int i = f / 5 * 5; i < f / 5 * 5 + 5; i++) if (i != f) EngineHost.Tap (PaintLevelScene.FingerPoint (i));
+		Press ("Copy");
+		Say ("  design copied, designed fingers: " + string.Join (" ", Enumerable.Range (0, 10).Where (i => s.fingerStates[i] > 0)));
+		Press ("Exit");
+	}
+
+	// A finger dragged over the nail from (u0,v0) to (u1,v1) (0..1 over the nail's texture).
+	static void Stroke (float u0, float v0, float u1, float v1) {
+		EngineHost.Drag (PaintLevelScene.NailPoint (u0, v0), PaintLevelScene.NailPoint (u1, v1), 12);
+		Say ("  stroke dragged: " + Painted (PaintLevelScene.Engine.pixels) + " nail pixels painted");
+	}
+	// A tap on the level's button; false when the game keeps it locked.
+	static bool Press (string name) {
+		var b = PaintLevelScene.Buttons[name];
+		if (!b.interactable || !b.gameObject.activeInHierarchy) { Say ("  (" + name + " is locked now)"); return false; }
+		EngineHost.Tap (b.transform.position);
+		EngineHost.Frame ();
+		return true;
+	}
+	// A tap on item k of the open panel.
+	static void Pick (GameObject holder, int k) {
+		var b = PaintLevelScene.Item (holder, k);
+		if (b == null) { Say ("  (item " + k + " not offered)"); return; }
+		bool locked = b.GetComponent<ItemButtonController> ().locked;
+		EngineHost.Click (b);
+		EngineHost.Frame ();
+		// A locked item offers a rewarded video (the Android side answers it) or the "unlock all" purchase.
+		if (!locked) return;
+		EngineHost.Run (2);
+		Say ("  item " + k + " was locked: " + (b.GetComponent<ItemButtonController> ().locked ? "still locked" : "unlocked by a rewarded video"));
+		var m = PaintLevelScene.Scene.menuManager;
+		if (!m.popUpMessage.activeSelf) return;
+		Say ("  message: " + m.popUpMessageText.text);
+		EngineHost.Tap (m.popUpMessage.transform.Find ("AnimationHolder/Ok").position);
+	}
+	static int Painted (byte[] px) { return Enumerable.Range (0, px.Length / 4).Count (i => px[i * 4 + 3] > 0); }
 }

@@ -8,7 +8,7 @@ public static class Scenes {
 
 	public static void RegisterAll () {
 		EngineHost.RegisterScene (First, Intro);
-		EngineHost.RegisterScene ("Splash", () => { Art.Cam (); Art.Canvas (false); });
+		EngineHost.RegisterScene ("Splash", () => { Art.Cam (); Art.Canvas (); });
 		EngineHost.RegisterScene ("MainScene", MainScene);
 		EngineHost.RegisterScene ("WaitingRoom", WaitingRoom);
 		EngineHost.RegisterScene ("NailPaintLevel", () => PaintLevelScene.Build (0));
@@ -29,7 +29,7 @@ public static class Scenes {
 	// The first scene: the intro bar and the objects that stay for the whole game.
 	public static void Intro () {
 		Art.Cam ();
-		var c = Art.Canvas (false).transform;
+		var c = Art.Canvas ().transform;
 		var intro = c.gameObject.AddComponent<StartInterstitialIntro> ();
 		intro.progressBar = Art.Img ("ProgressBar", c, 0, -400, 800, 40);
 		intro.blackBg = Art.Img ("BlackBg", c, w: 0);
@@ -216,7 +216,8 @@ public static class Scenes {
 		sc.rightBorder = Art.Ui ("RightBorder", dp.transform, 500, 0, 10, 10).transform;
 		var ad = Art.Ui ("NativeAdItem", prefabs, 0, 0, 900, 200);
 		var mask = ad.AddComponent<FacebookNativeAdMask> ();
-		Art.AdView (mask, ad.transform);
+		Art.AdView (ad.transform, mask, ad.AddComponent<FacebookNativeAd> ());
+		ad.AddComponent<NativeAdScrollItemHelper> ();
 		Art.Ui ("Placeholder", ad.transform, w: 0);
 		mask.vertical = true;
 		mask.nativeTopLeftBorder = Art.Ui ("TopLeft", ad.transform, -450, 100, 1, 1).transform;
