@@ -45,6 +45,28 @@ public abstract class Salon : IDisposable {
 		}
 	}
 
+	// Intro (game manager), then the paint level (mode 0 hands, 1 feet) for the day's first customer, dressed (types 0) as the
+	// waiting room does; landscape screen; Start has run.
+	protected static void OpenLevel (int mode = 0, bool tutorial = false) {
+		EngineHost.ScreenWidth = 1920;
+		EngineHost.ScreenHeight = 1080;
+		EngineHost.LoadScene (Scenes.First);
+		EngineHost.Frame ();
+		NailsGameManager.isTutorial = tutorial;
+		if (!tutorial) PlayerPrefs.SetInt ("nails_tut", 1); // tutorials done, as in a later game
+		var c = NailsGameManager.customers[0];
+		c.typeBody = c.typeHair = c.typeFace = c.typeCloth = 0; // dressed, so the WaitingRoom can seat her again
+		NailsGameManager.selectedCustomer = NailsGameManager.customers[0].index;
+		EngineHost.LoadScene (mode == 0 ? "NailPaintLevel" : "FeetNailPaintLevel");
+		EngineHost.Frames (2);
+	}
+
+	// A new process on the same data folder: fresh engine and game statics, saved prefs kept.
+	protected static void Restart () {
+		EngineHost.Reset ();
+		ResetGameStatics ();
+	}
+
 	protected static T Find<T> (string path) where T : Component {
 		return GameObject.Find (path).GetComponent<T> ();
 	}
