@@ -33,6 +33,7 @@ public class LevelTests : Salon {
 	// The stand-in's native answers then find no "ZenvirixCMS": the test gives the native answer itself.
 	static void Mute () { ZenvirixCMS.Instance.gameObject.name = "Muted"; }
 
+	// dry: the wished shape and pattern, dried → tasks 0 (dry), 1 (pattern), 3 (shape); else none. Sticker (2): not wished, not set.
 	[Theory]
 	[InlineData (false)]
 	[InlineData (true)]
@@ -140,9 +141,10 @@ public class LevelTests : Salon {
 		Assert.Empty (EngineHost.Errors);
 	}
 
-	// A source must be designed; it is not its own destination; each destination is written once per source pick.
+	// Finger 2 designed. A source must be designed (an empty one overwrites nothing); it is not its own destination;
+	// each destination is written once per source pick.
 	[Theory]
-	[InlineData (5, 3, 3, 0)]
+	[InlineData (5, 2, 3, 0)]
 	[InlineData (2, 2, 2, 0)]
 	[InlineData (2, 3, 3, 1)]
 	[InlineData (2, 3, 4, 2)]
@@ -223,6 +225,7 @@ public class LevelTests : Salon {
 		Pick ("Pattern", Paint.patternsItemsHolder, 0);
 		EngineHost.Frames (2);
 		Assert.True (Paint.demonstratingPaint && Scene.hintHolder.activeSelf);
+		Assert.False (Buttons["Lamp"].interactable);
 		Stroke ();
 		EngineHost.Frames (2);
 		Assert.False (Paint.demonstratingPaint);
