@@ -9,10 +9,6 @@ public class FlowTests : Salon {
 	static string Scene { get { return Application.loadedLevelName; } }
 	static NailsGameManager Gm { get { return NailsGameManager.instance; } }
 	static WaitingRoomController Room { get { return Find<WaitingRoomController> ("Canvas"); } }
-	static void Send (string go, string msg, string arg) { GameObject.Find (go).SendMessage (msg, arg); }
-	static bool Called (string method, string arg) {
-		return EngineHost.AndroidCalls.Exists (c => c.Method == method && c.Args.Length > 0 && c.Args[0].ToString () == arg);
-	}
 	static void Boot () { EngineHost.LoadScene (Scenes.First); EngineHost.Frame (); }
 	static void Load (string scene) { EngineHost.ScreenWidth = 1920; EngineHost.ScreenHeight = 1080; EngineHost.LoadScene (scene); EngineHost.Frames (2); }
 	static void Serve () { foreach (var c in NailsGameManager.customers) c.state = 1; }

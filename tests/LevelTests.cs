@@ -13,20 +13,17 @@ public class LevelTests : Salon {
 	static Customer Cust { get { return NailsGameManager.customers[0]; } }
 	static void Press (string b) { EngineHost.Click (Buttons[b]); }
 	static void TapFinger (int f) { EngineHost.Tap (FingerPoint (f)); }
-	static void Stroke () { EngineHost.Drag (NailPoint (.3f, .5f), NailPoint (.7f, .5f), 6); EngineHost.Frame (); }
-	static void Pick (string tool, GameObject holder, int k) { Press (tool); EngineHost.Click (Item (holder, k)); EngineHost.Frame (); }
 	static void Lamp () { Press ("Lamp"); EngineHost.Run (7.5f, .25f); }
 	static void Save () { Press ("Save"); EngineHost.Frames (20); }
 	// Finger f: the wished shape 0 and pattern 0 (wish), a stroke, the lamp (dry), saved.
 	static void Design (int f, bool dry = true, bool wish = false) {
 		TapFinger (f);
-		if (wish) { Pick ("Shape", Paint.shapesItemsHolder, 0); Pick ("Pattern", Paint.patternsItemsHolder, 0); }
+		if (wish) { Choose ("Shape", Paint.shapesItemsHolder, 0); Choose ("Pattern", Paint.patternsItemsHolder, 0); }
 		Stroke ();
 		if (dry) Lamp ();
 		Save ();
 	}
 	static int Steps () { return ((ICollection)typeof (UndoController).GetField ("steps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Undo)).Count; }
-	static bool Called (string method, string arg = null) { return EngineHost.AndroidCalls.Any (c => c.Method == method && (arg == null || c.Args.Length > 0 && (string)c.Args[0] == arg)); }
 	static MenuManager Menus { get { return Paint.GetComponent<MenuManager> (); } }
 	static string[] Pngs (string dir) { dir = Path.Combine (Application.persistentDataPath, dir); return Directory.Exists (dir) ? Directory.GetFiles (dir, "*.png") : new string[0]; }
 	static string Anim (GameObject g) { return g.GetComponent<Animator> ().CurrentState; }
@@ -218,11 +215,11 @@ public class LevelTests : Salon {
 		EngineHost.Frames (4);
 		Assert.True (t.firstObjectPointer.activeSelf && Buttons["Shape"].interactable);
 		Assert.Equal ("ShapesHint", Anim (Paint.leftPanel));
-		Pick ("Shape", Paint.shapesItemsHolder, 0);
+		Choose ("Shape", Paint.shapesItemsHolder, 0);
 		EngineHost.Frames (2);
 		Assert.True (t.secondActionPointer.activeSelf && Buttons["Pattern"].interactable);
 		Assert.False (Buttons["Shape"].interactable);
-		Pick ("Pattern", Paint.patternsItemsHolder, 0);
+		Choose ("Pattern", Paint.patternsItemsHolder, 0);
 		EngineHost.Frames (2);
 		Assert.True (Paint.demonstratingPaint && Scene.hintHolder.activeSelf);
 		Assert.False (Buttons["Lamp"].interactable);
@@ -272,8 +269,8 @@ public class LevelTests : Salon {
 		Press ("CancelSelection");
 		Assert.Equal ("ShapesHint", Anim (Paint.leftPanel));
 		Assert.False (Paint.shapesPanelHolder.activeSelf);
-		Pick ("Shape", Paint.shapesItemsHolder, 0);
-		Pick ("Pattern", Paint.patternsItemsHolder, 0);
+		Choose ("Shape", Paint.shapesItemsHolder, 0);
+		Choose ("Pattern", Paint.patternsItemsHolder, 0);
 		Stroke ();
 		Paint.SaveHint ();
 		Assert.Equal ("HintLamp", Anim (Paint.rightPanel));
@@ -296,7 +293,7 @@ public class LevelTests : Salon {
 		Assert.Equal (4, Paint.shapeIndex);
 		Press ("Brush");
 		Assert.False (Item (Paint.brushesItemsHolder, 7).GetComponent<ItemButtonController> ().locked);
-		Pick ("Color", Paint.colorItemsHolder, 2);
+		Choose ("Color", Paint.colorItemsHolder, 2);
 		var pb = Art.Btn ("Shade", Paint.transform).gameObject.AddComponent<PalleteButton> ();
 		pb.paletteController = Paint;
 		pb.index = 23;
@@ -311,7 +308,7 @@ public class LevelTests : Salon {
 	public void VideoUnlocksAndSelectsTheItem () {
 		OpenLevel ();
 		TapFinger (0);
-		Pick ("Pattern", Paint.patternsItemsHolder, 5);
+		Choose ("Pattern", Paint.patternsItemsHolder, 5);
 		EngineHost.Run (.5f);
 		Assert.True (Called ("IsVideoRewardAvailable", "4") && Called ("ShowVideoReward", "4"));
 		Assert.Equal (0, NailsGameManager.patternStates[5].type);
@@ -325,7 +322,7 @@ public class LevelTests : Salon {
 	public void VideoNotReadyKeepsTheItemLocked () {
 		OpenLevel ();
 		TapFinger (0);
-		Pick ("Pattern", Paint.patternsItemsHolder, 5);
+		Choose ("Pattern", Paint.patternsItemsHolder, 5);
 		Mute ();
 		EngineHost.Run (.2f);
 		ZenvirixCMS.Instance.SendMessage ("VideoRewardStatus", "NotReady#4");

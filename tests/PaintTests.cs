@@ -13,19 +13,6 @@ public class PaintTests : Salon {
 		EngineHost.Tap (FingerPoint (finger));
 	}
 
-	static void Choose (string tool, GameObject holder, params int[] items) {
-		EngineHost.Click (Buttons[tool]);
-		foreach (int k in items) {
-			EngineHost.Click (Item (holder, k));
-			EngineHost.Frame ();
-		}
-	}
-
-	static void Stroke (float v = .5f, float from = .1f, float to = .9f) {
-		EngineHost.Drag (NailPoint (from, v), NailPoint (to, v), 10);
-		EngineHost.Frame ();
-	}
-
 	static int At (int x, int y) { return (y * 256 + x) * 4; }
 	static Color32 Pixel (int x, int y) { var p = Engine.pixels; int i = At (x, y); return new Color32 (p[i], p[i + 1], p[i + 2], p[i + 3]); }
 	static int Painted () { int n = 0; for (int i = 3; i < Engine.pixels.Length; i += 4) if (Engine.pixels[i] > 0) n++; return n; }

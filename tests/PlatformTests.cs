@@ -16,10 +16,6 @@ using Xunit;
 // J34-J42: purchases, CMS, native ads, daily reward, cross promotion, sound, fake loading, menus, helpers.
 public class PlatformTests : Salon {
 	static GameObject G (string n) { return GameObject.Find (n); }
-	static void Send (string obj, string m, string s = "") { G (obj).SendMessage (m, s); }
-	static int Calls (string m, string arg = null) {
-		return EngineHost.AndroidCalls.Count (c => c.Method == m && (arg == null || c.Args.Length > 0 && c.Args[0].ToString () == arg));
-	}
 	static MenuManager Menu { get { return G ("Canvas").GetComponent<MenuManager> (); } }
 	static GameObject Ad { get { return Menu.nativeAd; } }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -65,6 +66,29 @@ public abstract class Salon : IDisposable {
 	protected static void Restart () {
 		EngineHost.Reset ();
 		ResetGameStatics ();
+	}
+
+	// How often the game called the native side by that name (and first argument).
+	protected static int Calls (string method, string arg = null) {
+		return EngineHost.AndroidCalls.Count (c => c.Method == method && (arg == null || c.Args.Length > 0 && c.Args[0].ToString () == arg));
+	}
+	protected static bool Called (string method, string arg = null) { return Calls (method, arg) > 0; }
+	// A message as the native side sends it, to the object of that name.
+	protected static void Send (string go, string msg, string arg = "") { GameObject.Find (go).SendMessage (msg, arg); }
+
+	// In the paint level: opens a tool's panel and clicks its items in turn.
+	protected static void Choose (string tool, GameObject holder, params int[] items) {
+		EngineHost.Click (PaintLevelScene.Buttons[tool]);
+		foreach (int k in items) {
+			EngineHost.Click (PaintLevelScene.Item (holder, k));
+			EngineHost.Frame ();
+		}
+	}
+
+	// In the paint level: drags a stroke across the nail at height v.
+	protected static void Stroke (float v = .5f, float from = .1f, float to = .9f) {
+		EngineHost.Drag (PaintLevelScene.NailPoint (from, v), PaintLevelScene.NailPoint (to, v), 10);
+		EngineHost.Frame ();
 	}
 
 	protected static T Find<T> (string path) where T : Component {

@@ -6,7 +6,6 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public bool orthographic = true;
 		public float orthographicSize = 5f, fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
 
 		// The active, enabled camera tagged "MainCamera" with the highest depth (first made on ties).
@@ -65,7 +64,6 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled = true;
-		public bool isTrigger;
 		// Ray in world space; distance in world units; uv for quads.
 		internal bool Hit (Ray r, out float dist, out Vector2 uv) {
 			dist = 0; uv = Vector2.zero;
@@ -108,7 +106,6 @@ namespace UnityEngine {
 
 	public class Collider2D : Component {
 		public bool enabled = true;
-		public bool isTrigger;
 		public Vector2 offset;
 		internal virtual bool Contains (Vector2 local) { return false; }
 		public bool OverlapPoint (Vector2 point) { var l = transform.InverseTransformPoint (new Vector3 (point.x, point.y, transform.position.z)); return Contains (l); }

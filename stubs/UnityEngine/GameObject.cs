@@ -30,7 +30,6 @@ namespace UnityEngine {
 			self = value;
 			Engine.Refresh (this);
 		}
-		public bool CompareTag (string t) { return tag == t; }
 
 		public T AddComponent<T> () where T : Component { return (T)AddComponent (typeof (T)); }
 		public Component AddComponent (Type type) {
@@ -117,10 +116,6 @@ namespace UnityEngine {
 			foreach (var g in Engine.gos) if (g.tag == tag && g.Live) l.Add (g);
 			return l.ToArray ();
 		}
-		public static GameObject FindWithTag (string tag) {
-			var a = FindGameObjectsWithTag (tag);
-			return a.Length > 0 ? a[0] : null;
-		}
 	}
 
 	public class Component : Object {
@@ -128,7 +123,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag (string t) { return go.tag == t; }
 		public T GetComponent<T> () { return go.GetComponent<T> (); }
 		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T[] GetComponents<T> () { return go.GetComponents<T> (); }

@@ -11,7 +11,6 @@ namespace UnityEngine {
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -29,8 +28,6 @@ namespace UnityEngine {
 		public static bool GetMouseButton (int button) { return button == 0 && held; }
 		public static bool GetMouseButtonDown (int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp (int button) { return button == 0 && up; }
-		public static bool GetKey (KeyCode key) { return keys.Contains (key); }
-		public static bool GetKeyDown (KeyCode key) { return keys.Contains (key); }
 		public static bool GetKeyUp (KeyCode key) { return keys.Contains (key); }
 
 		internal static void BeginFrame () {

@@ -47,7 +47,6 @@ namespace UnityEngine {
 		public void StopCoroutine (Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
 		public void StopCoroutine (IEnumerator routine) { foreach (var c in Engine.cors) if (c.owner == this && c.root == routine) c.done = true; }
 		public void StopCoroutine (string methodName) { foreach (var c in Engine.cors) if (c.owner == this && c.name == methodName) c.done = true; }
-		public void StopAllCoroutines () { Engine.StopAll (this); }
 
 		public void Invoke (string methodName, float time) { Engine.invs.Add (new Engine.Inv { b = this, name = methodName, due = Time.now + time, rate = -1 }); }
 		public void InvokeRepeating (string methodName, float time, float repeatRate) {
@@ -55,8 +54,6 @@ namespace UnityEngine {
 		}
 		public void CancelInvoke () { Engine.invs.RemoveAll (i => i.b == this); }
 		public void CancelInvoke (string methodName) { Engine.invs.RemoveAll (i => i.b == this && i.name == methodName); }
-		public bool IsInvoking () { return Engine.invs.Exists (i => i.b == this); }
-		public bool IsInvoking (string methodName) { return Engine.invs.Exists (i => i.b == this && i.name == methodName); }
 	}
 
 	// The engine's state and player loop; EngineHost drives it.

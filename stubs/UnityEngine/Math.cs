@@ -16,7 +16,6 @@ namespace UnityEngine {
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize () { this = normalized; }
 		public void Set (float x, float y) { this.x = x; this.y = y; }
 		public static float Dot (Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
@@ -57,7 +56,6 @@ namespace UnityEngine {
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize () { this = normalized; }
 		public void Set (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static float Dot (Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross (Vector3 a, Vector3 b) { return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
@@ -117,13 +115,6 @@ namespace UnityEngine {
 		static Quaternion LerpRaw (Quaternion a, Quaternion b, float t) {
 			if (Dot (a, b) < 0) b = new Quaternion (-b.x, -b.y, -b.z, -b.w);
 			return Norm (new Quaternion (a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-		public static Quaternion Slerp (Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01 (t); float d = Dot (a, b);
-			if (d < 0) { d = -d; b = new Quaternion (-b.x, -b.y, -b.z, -b.w); }
-			if (d > 0.9995f) return LerpRaw (a, b, t);
-			double th = Math.Acos (d), s = Math.Sin (th); float ka = (float)(Math.Sin ((1 - t) * th) / s), kb = (float)(Math.Sin (t * th) / s);
-			return new Quaternion (a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
 		}
 		static Quaternion Norm (Quaternion q) { float m = (float)Math.Sqrt (Dot (q, q)); return m < 1e-12f ? identity : new Quaternion (q.x / m, q.y / m, q.z / m, q.w / m); }
 		public static Quaternion operator * (Quaternion a, Quaternion b) {
@@ -204,8 +195,7 @@ namespace UnityEngine {
 	}
 
 	public static class Mathf {
-		public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 57.29578f, Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
+		public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 57.29578f;
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static int Abs (int v) { return Math.Abs (v); }
 		public static float Min (float a, float b) { return a < b ? a : b; }
@@ -214,34 +204,24 @@ namespace UnityEngine {
 		public static int Max (int a, int b) { return a > b ? a : b; }
 		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
 		public static float Pow (float f, float p) { return (float)Math.Pow (f, p); }
-		public static float Exp (float p) { return (float)Math.Exp (p); }
 		public static float Log (float f) { return (float)Math.Log (f); }
-		public static float Log10 (float f) { return (float)Math.Log10 (f); }
 		public static float Sin (float f) { return (float)Math.Sin (f); }
 		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Tan (float f) { return (float)Math.Tan (f); }
 		public static float Asin (float f) { return (float)Math.Asin (f); }
 		public static float Acos (float f) { return (float)Math.Acos (f); }
-		public static float Atan (float f) { return (float)Math.Atan (f); }
 		public static float Atan2 (float y, float x) { return (float)Math.Atan2 (y, x); }
 		public static float Floor (float f) { return (float)Math.Floor (f); }
-		public static float Ceil (float f) { return (float)Math.Ceiling (f); }
 		public static float Round (float f) { return (float)Math.Round (f); }
-		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
-		public static int CeilToInt (float f) { return (int)Math.Ceiling (f); }
 		public static int RoundToInt (float f) { return (int)Math.Round (f); }
 		public static float Sign (float f) { return f >= 0 ? 1 : -1; }
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp (int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01 (float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
-		public static float LerpUnclamped (float a, float b, float t) { return a + (b - a) * t; }
-		public static float InverseLerp (float a, float b, float v) { return a != b ? Clamp01 ((v - a) / (b - a)) : 0; }
 		public static float MoveTowards (float c, float t, float d) { return Math.Abs (t - c) <= d ? t : c + Sign (t - c) * d; }
 		public static float Repeat (float t, float length) { return Clamp (t - Floor (t / length) * length, 0, length); }
-		public static float PingPong (float t, float length) { t = Repeat (t, length * 2); return length - Math.Abs (t - length); }
 		public static float DeltaAngle (float c, float t) { float d = Repeat (t - c, 360); return d > 180 ? d - 360 : d; }
-		public static bool Approximately (float a, float b) { return Math.Abs (b - a) < Math.Max (1E-06f * Math.Max (Math.Abs (a), Math.Abs (b)), Epsilon * 8); }
 	}
 
 	// Xorshift128 as Unity's Random; the seed is settable (InitState / seed).

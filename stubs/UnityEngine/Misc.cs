@@ -18,7 +18,6 @@ namespace UnityEngine {
 		public static void OpenURL (string url) { EngineHost.LastOpenedURL = url; }
 		public static void Quit () { EngineHost.QuitRequested = true; }
 		public static AsyncOperation RequestUserAuthorization (UserAuthorization mode) { return new AsyncOperation (); }
-		public static bool HasUserAuthorization (UserAuthorization mode) { return true; }
 	}
 
 	public class Logger { public bool logEnabled = true; }
@@ -32,7 +31,6 @@ namespace UnityEngine {
 		}
 		public static void Log (object message) { Write ("", message); }
 		public static void Log (object message, Object context) { Write ("", message); }
-		public static void LogWarning (object message) { Write ("Warning: ", message); }
 		public static void LogError (object message) { EngineHost.Errors.Add (Convert.ToString (message)); Write ("Error: ", message); }
 		public static void LogException (Exception exception) { EngineHost.Errors.Add (exception.ToString ()); Write ("Exception: ", exception); }
 	}
@@ -43,14 +41,12 @@ namespace UnityEngine {
 		Material shared;
 		[NonSerialized] bool own;
 		[NonSerialized] internal bool seen;
-		public Material sharedMaterial { get { return shared; } set { shared = value; own = false; } }
 		// The first read makes this renderer its own copy of the shared material, as Unity does.
 		public Material material {
 			get { if (!own && shared != null) { shared = new Material (shared); own = true; } return shared; }
 			set { shared = value; own = true; }
 		}
 		public Material[] materials { get { var m = material; return m == null ? new Material[0] : new[] { m }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return shared == null ? new Material[0] : new[] { shared }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 		// No culling: visible while enabled on an active object (OnBecameVisible/Invisible follow it each frame).
 		public bool isVisible { get { return enabled && go.Live; } }
 	}
@@ -58,7 +54,6 @@ namespace UnityEngine {
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	// No animation is played: Play records the state, parameters are kept.
@@ -68,13 +63,11 @@ namespace UnityEngine {
 		public void Play (string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { CurrentState = stateName; }
 		public void SetBool (string name, bool value) { p[name] = value; }
 		public bool GetBool (string name) { object v; return p.TryGetValue (name, out v) && v is bool b && b; }
-		public void SetTrigger (string name) { p[name] = true; }
 	}
 	public class Animation : Behaviour {
-		public string CurrentClip { get; private set; }
 		public bool isPlaying { get; private set; }
 		public bool Play () { isPlaying = true; return true; }
-		public bool Play (string animation) { CurrentClip = animation; return Play (); }
+		public bool Play (string animation) { return Play (); }
 		public void Stop () { isPlaying = false; }
 	}
 	public class ParticleSystem : Component {
@@ -103,7 +96,6 @@ namespace UnityEngine {
 		public void Play () { if (isActiveAndEnabled) end = Time.now + (clip != null ? clip.length / Mathf.Max (pitch, 0.01f) : 0); }
 		public void Stop () { end = -1; }
 		public void Pause () { end = -1; }
-		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) {}
 	}
 
 	public class GUIElement : Behaviour {}

@@ -14,7 +14,6 @@ namespace UnityEngine {
 			get { return this is Component c ? c.go.m_name : m_name; }
 			set { if (this is Component c) c.go.m_name = value; else m_name = value; }
 		}
-		public int GetInstanceID () { return id; }
 		public override int GetHashCode () { return id; }
 		public override bool Equals (object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override string ToString () { return name + " (" + GetType ().FullName + ")"; }
@@ -31,7 +30,6 @@ namespace UnityEngine {
 		internal virtual Object CloneAsset () { throw new NotSupportedException ("Instantiate of " + GetType ().Name); }
 
 		public static void Destroy (Object obj, float t = 0f) { if (obj) Engine.kills.Add ((obj, Time.now + t)); }
-		public static void DestroyImmediate (Object obj, bool allowDestroyingAssets = false) { Engine.Kill (obj); }
 		public static void DontDestroyOnLoad (Object target) {
 			var g = target is Component c ? c.go : target as GameObject;
 			if (g) g.keep = true;

@@ -34,14 +34,10 @@ namespace UnityEngine {
 		static void Set (string key, char type, string value) { Prefs[key] = new KeyValuePair<char, string> (type, value); Save (); }
 
 		public static int GetInt (string key, int defaultValue = 0) { string v = Get (key, 'i'); return v == null ? defaultValue : int.Parse (v, CultureInfo.InvariantCulture); }
-		public static float GetFloat (string key, float defaultValue = 0f) { string v = Get (key, 'f'); return v == null ? defaultValue : float.Parse (v, CultureInfo.InvariantCulture); }
 		public static string GetString (string key, string defaultValue = "") { return Get (key, 's') ?? defaultValue; }
 		public static void SetInt (string key, int value) { Set (key, 'i', value.ToString (CultureInfo.InvariantCulture)); }
-		public static void SetFloat (string key, float value) { Set (key, 'f', value.ToString ("R", CultureInfo.InvariantCulture)); }
 		public static void SetString (string key, string value) { Set (key, 's', value ?? ""); }
 		public static bool HasKey (string key) { return Prefs.ContainsKey (key); }
-		public static void DeleteKey (string key) { if (Prefs.Remove (key)) Save (); }
-		public static void DeleteAll () { Prefs.Clear (); Save (); }
 
 		public static void Save () {
 			var sb = new StringBuilder ();

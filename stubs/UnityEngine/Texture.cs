@@ -39,11 +39,10 @@ namespace UnityEngine {
 			data = new byte[w * h * bpp];
 		}
 
-		static Texture2D black, white;
+		static Texture2D black;
 		public static Texture2D blackTexture { get { return black ?? (black = Filled (new Color32 (0, 0, 0, 0))); } }
-		public static Texture2D whiteTexture { get { return white ?? (white = Filled (new Color32 (255, 255, 255, 255))); } }
 		static Texture2D Filled (Color32 c) { var t = new Texture2D (4, 4); t.Fill (c); return t; }
-		internal static void ResetBuiltins () { black = white = null; }
+		internal static void ResetBuiltins () { black = null; }
 		internal void Fill (Color32 c) { for (int i = 0; i < w * h; i++) Set32 (i, c); }
 
 		internal Color32 Get32 (int i) { i *= bpp; return new Color32 (data[i + ro], data[i + go], data[i + bo], ao < 0 ? (byte)255 : data[i + ao]); }
@@ -87,7 +86,6 @@ namespace UnityEngine {
 			if (raw == null || raw.Length != data.Length) throw new UnityException ("LoadRawTextureData: wrong amount of data provided (" + (raw == null ? 0 : raw.Length) + " bytes, expected " + data.Length + ")");
 			Buffer.BlockCopy (raw, 0, data, 0, data.Length);
 		}
-		public byte[] GetRawTextureData () { return (byte[])data.Clone (); }
 		public bool Resize (int width, int height) { Init (width, height, fmt); return true; }
 		public bool Resize (int width, int height, TextureFormat format, bool hasMipMap) { Init (width, height, format); return true; }
 

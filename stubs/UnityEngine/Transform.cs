@@ -42,8 +42,6 @@ namespace UnityEngine {
 			var v = Quaternion.Inverse (lr) * (p - LP);
 			return new Vector3 (Div (v.x, ls.x), Div (v.y, ls.y), Div (v.z, ls.z));
 		}
-		public Vector3 TransformDirection (Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection (Vector3 d) { return Quaternion.Inverse (rotation) * d; }
 		static float Div (float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public void Rotate (Vector3 eulers, Space relativeTo = Space.Self) {
@@ -51,14 +49,6 @@ namespace UnityEngine {
 			else rotation = Quaternion.Euler (eulers) * rotation;
 		}
 		public void Rotate (float x, float y, float z, Space relativeTo = Space.Self) { Rotate (new Vector3 (x, y, z), relativeTo); }
-		public void RotateAround (Vector3 point, Vector3 axis, float angle) {
-			var q = Quaternion.AngleAxis (angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void Translate (Vector3 translation, Space relativeTo = Space.Self) {
-			position += relativeTo == Space.Self ? TransformDirection (translation) : translation;
-		}
 
 		public Transform parent { get { return parentT; } set { SetParent (value, true); } }
 		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
@@ -83,7 +73,6 @@ namespace UnityEngine {
 			}
 			Engine.Refresh (go);
 		}
-		public int GetSiblingIndex () { return parentT == null ? 0 : parentT.children.FindIndex (x => ReferenceEquals (x, this)); }
 		public void SetSiblingIndex (int index) {
 			if (parentT == null) return;
 			var l = parentT.children;
@@ -91,7 +80,6 @@ namespace UnityEngine {
 			l.Insert (Mathf.Clamp (index, 0, l.Count), this);
 		}
 		public void SetAsLastSibling () { SetSiblingIndex (int.MaxValue); }
-		public void SetAsFirstSibling () { SetSiblingIndex (0); }
 
 		// Path of child names ("A/B"), inactive children included.
 		public Transform Find (string n) { return Walk (this, n.Split ('/'), 0); }

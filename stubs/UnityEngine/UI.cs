@@ -12,7 +12,6 @@ namespace UnityEngine.Events {
 	[Serializable]
 	public abstract class UnityEventBase {
 		internal List<Delegate> calls = new List<Delegate> ();
-		public void RemoveAllListeners () { calls.Clear (); }
 		// As Unity remaps persistent calls: a listener on an object inside the copied hierarchy moves to the copy.
 		internal UnityEventBase Clone (Dictionary<Object, Object> map) {
 			var e = (UnityEventBase)Activator.CreateInstance (GetType (), true);
@@ -26,7 +25,6 @@ namespace UnityEngine.Events {
 	[Serializable]
 	public class UnityEvent : UnityEventBase {
 		public void AddListener (UnityAction call) { calls.Add (call); }
-		public void RemoveListener (UnityAction call) { calls.Remove (call); }
 		public void Invoke () { foreach (UnityAction a in calls.ToArray ()) a (); }
 	}
 }
@@ -39,8 +37,6 @@ namespace UnityEngine.EventSystems {
 		[NonSerialized] GameObject selected;
 		public GameObject currentSelectedGameObject { get { return selected; } }
 		public void SetSelectedGameObject (GameObject selected) { this.selected = selected; }
-		public bool IsPointerOverGameObject () { return false; }
-		public bool IsPointerOverGameObject (int pointerId) { return false; }
 		void OnEnable () { current = this; }
 		void OnDisable () { if (current == this) current = null; }
 	}
@@ -59,7 +55,6 @@ namespace UnityEngine.UI {
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
 		public Type type;
-		public bool preserveAspect;
 		Sprite over;
 		float fill = 1f;
 		public Sprite overrideSprite { get { return over != null ? over : sprite; } set { over = value; } }
@@ -67,7 +62,6 @@ namespace UnityEngine.UI {
 	}
 	public class RawImage : MaskableGraphic {
 		public Texture texture;
-		public Rect uvRect = new Rect (0, 0, 1, 1);
 	}
 	public class Text : MaskableGraphic {
 		public string text = "";
@@ -77,7 +71,6 @@ namespace UnityEngine.UI {
 	[RequireComponent (typeof (RectTransform))]
 	public class Selectable : UIBehaviour {
 		public bool interactable = true;
-		public Graphic targetGraphic;
 	}
 	public class Button : Selectable {
 		[Serializable] public class ButtonClickedEvent : Events.UnityEvent {}
@@ -89,7 +82,6 @@ namespace UnityEngine.UI {
 	public class LayoutGroup : UIBehaviour {}
 	public class GridLayoutGroup : LayoutGroup {
 		public Vector2 cellSize = new Vector2 (100, 100), spacing;
-		public int constraintCount = 2;
 	}
 }
 
