@@ -26,6 +26,7 @@ public class MenuManager : Menu {
 	}
 
 	public void ShowMessage (string message) {
+		ShowPopUpDialogTitleText (" ");
 		ShowPopUpDialogCustomMessageText (message);
 	}
 

@@ -643,6 +643,7 @@ public class NailPaintController : MonoBehaviour
                         for (int j = 0; j < placedStickers.Count; j++)
                             placedStickers[j].GetComponent<StickerController>().selected = false;
                         paintEngine.gameObject.GetComponent<MeshCollider>().enabled = true;                  
+                        int previousShape = shapeIndex;
                         SetShape(index);
                         shapesPanelOpen = false;
                         SoundManager.Instance.Play_ClipperApply();
@@ -651,11 +652,11 @@ public class NailPaintController : MonoBehaviour
                         else    
                             rightShapeUsed = false;
                         
-                        // Shape changes are recorded as undo steps of type 6 holding only the
-                        // shape index.
+                        // Shape changes are recorded as undo steps of type 6 holding the shape
+                        // that was there before; undo and redo swap it with the current one.
                         Step s = new Step ();
                         s.type = 6;
-                        s.targetIndex = index;
+                        s.targetIndex = previousShape;
                         undoController.AddStep (s);
                     }
                     else

@@ -100,12 +100,12 @@ public class StickerController : MonoBehaviour
 					Step step = new Step ();
 					step.type = 5;
 					step.target = gameObject;
-					// The step stores the state after the gesture. Undo and redo swap it with the
+					// The step stores the state before the gesture. Undo and redo swap it with the
 					// sticker's current transform.
-					step.position = gameObject.transform.position;
-					step.rotation = this.sticker.transform.localRotation;
-					step.scale = this.sticker.transform.localScale;
-					step.auxScale = this.stickerCollider.transform.localScale;
+					step.position = lastPosition;
+					step.rotation = lastRotation;
+					step.scale = lastScale;
+					step.auxScale = lastScale;
 					step.targetIndex = stickerIndex;
 					undoController.AddStep (step);
 					Debug.Log ("NAILS STICKER UNDO" + ": Step aded");

@@ -143,6 +143,8 @@ public class UndoController : MonoBehaviour {
 				pixelNumber += 4 ;
 			}
 		}
+			if (savedPattern != -1)
+				paintController.SetPattern (savedPattern);
 			paintEngine.brushMode = saveBrushMode;
 			paintEngine.selectedBrush = savedBrush;
 			paintEngine.paintColor = paintController.palette [savedColor];
@@ -213,7 +215,9 @@ public class UndoController : MonoBehaviour {
 				}
 
 			    if (step.type == 6) {
+					int auxShape = paintController.shapeIndex;
 					paintController.SetShape (step.targetIndex);
+					step.targetIndex = auxShape;
 					doingWork = false;
 				}
 								redoSteps.Push (step);
@@ -289,6 +293,8 @@ public class UndoController : MonoBehaviour {
 												}
 										}
 
+										if (tempPattern != -1)
+												paintController.SetPattern (tempPattern);
 										paintEngine.brushMode = tempBrush;
 										paintEngine.selectedBrush = tempbrush;
 										paintEngine.paintColor = paintController.palette [tempColor];
@@ -320,7 +326,9 @@ public class UndoController : MonoBehaviour {
 					doingWork = false;
 				}
 				if (step.type == 6) {
+					int auxShape = paintController.shapeIndex;
 					paintController.SetShape (step.targetIndex);
+					step.targetIndex = auxShape;
 					doingWork = false;
 				}
 								// The redone step goes back onto the undo stack, so it can be

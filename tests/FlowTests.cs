@@ -296,7 +296,6 @@ public class FlowTests : Salon {
 	public void LockedDecorationAsksToBuyTheSalonAndStaysLockedWhenUnpaid () {
 		Boot ();
 		Load ("WaitingRoom");
-		Send ("ZenvirixAndroidInApps", "OnInAppLoad", "1#0");
 		var w = Room;
 		var item = w.costumizationItems[5];
 		EngineHost.Click (Find<Button> ("Canvas/ButtonDecorate"));

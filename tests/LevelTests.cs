@@ -86,12 +86,12 @@ public class LevelTests : Salon {
 
 	// Shown icons and their x: shape holder, sticker, pattern (two icons split around the sticker's spot, one takes it).
 	[Theory]
-	[InlineData (0, 0, 0, -180, 0, 180)]
-	[InlineData (0, 0, -1, 90, -90, 180)]
+	[InlineData (0, 0, 0, 180, 0, -180)]
+	[InlineData (0, 0, -1, 90, -90, -180)]
 	[InlineData (0, -1, 0, 90, 0, -90)]
-	[InlineData (-1, 0, 0, -180, 90, -90)]
-	[InlineData (0, -1, -1, 0, 0, 180)]
-	[InlineData (-1, -1, 0, -180, 0, 0)]
+	[InlineData (-1, 0, 0, 180, 90, -90)]
+	[InlineData (0, -1, -1, 0, 0, -180)]
+	[InlineData (-1, -1, 0, 180, 0, 0)]
 	public void DemandsPopupLaysOutTheWishesAndCloses (int shape, int sticker, int pattern, float x1, float x2, float x3) {
 		OpenLevel ();
 		Cust.demands = new[] { shape, sticker, pattern };

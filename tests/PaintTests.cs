@@ -157,6 +157,12 @@ public class PaintTests : Salon {
 		Assert.Equal (0, PaintedOutside ());
 		EngineHost.Click (Buttons["Undo"]);
 		EngineHost.Click (Buttons["Undo"]);
+		Assert.Equal (2, Paint.shapeIndex);
+		Assert.Same (Paint.nailShapes[2], Paint.subFinger.GetComponent<Renderer> ().material.mainTexture);
+		EngineHost.Click (Buttons["Redo"]);
+		Assert.Equal (0, Paint.shapeIndex);
+		EngineHost.Click (Buttons["Undo"]);
+		Assert.Equal (2, Paint.shapeIndex);
 		Assert.Equal (255, Pixel (128, 128).a);
 		EngineHost.Click (Buttons["Undo"]);
 		Assert.Equal (0, Painted ());
@@ -199,6 +205,8 @@ public class PaintTests : Salon {
 		Assert.Equal (270f, s.localEulerAngles.z, 1);
 		EngineHost.Click (Buttons["Undo"]);
 		Assert.True (st[1].activeSelf);
+		Assert.Equal (scale, s.localScale.x, 3);
+		Assert.Equal (0f, s.localEulerAngles.z, 1);
 		EngineHost.Click (Buttons["Undo"]);
 		Assert.False (st[1].activeSelf);
 		Assert.True (st[0].activeSelf);
@@ -206,6 +214,7 @@ public class PaintTests : Salon {
 		EngineHost.Click (Buttons["Redo"]);
 		Assert.True (st[1].activeSelf);
 		Assert.Equal (scale * 2 / 3, s.localScale.x, 3);
+		Assert.Equal (270f, s.localEulerAngles.z, 1);
 		Assert.Empty (EngineHost.Errors);
 	}
 
@@ -242,6 +251,27 @@ public class PaintTests : Salon {
 		Assert.Equal (Paint.palette[15], Pixel (128, 128));
 		EngineHost.Click (Buttons["Redo"]);
 		Assert.Equal (Paint.palette[95], Pixel (128, 128));
+	}
+
+	// The replay loads each step's own pattern; after undo or redo the next stroke paints the selected one.
+	[Fact]
+	public void UndoAndRedoLeaveTheSelectedPatternLoaded () {
+		Pick ();
+		var t = Paint.patterns[3].texture;
+		Color32 third = t.GetPixel (128 % t.width, 0);
+		Choose ("Pattern", Paint.patternsItemsHolder, 2);
+		Stroke (.5f);
+		Choose ("Pattern", Paint.patternsItemsHolder, 3);
+		Stroke (.3f);
+		EngineHost.Click (Buttons["Undo"]);
+		Stroke (.3f);
+		Assert.Equal (third, Pixel (128, 77));
+		EngineHost.Click (Buttons["Undo"]);
+		EngineHost.Click (Buttons["Undo"]);
+		EngineHost.Click (Buttons["Redo"]);
+		Assert.NotEqual (third, Pixel (128, 128));
+		Stroke (.6f);
+		Assert.Equal (third, Pixel (128, 154));
 	}
 
 	[Fact]
@@ -324,14 +354,14 @@ public class PaintTests : Salon {
 		Assert.Empty (EngineHost.Errors);
 	}
 
-	// billing: the native side has said in-app billing is available (else the game shows its can't-buy message).
+	// billing: the store is there, as the native side says at start (else the game shows its can't-buy message).
 	[Theory]
 	[InlineData ("Pattern", 0, 7, true)]
 	[InlineData ("Sticker", 0, 7, false)]
 	[InlineData ("Shape", 1, 6, true)]
 	public void UnlockAllItemStaysLockedWhenNotPaid (string tool, int mode, int k, bool billing) {
 		Pick (0, mode);
-		if (billing) GameObject.Find ("ZenvirixAndroidInApps").SendMessage ("OnInAppLoad", "1#-1");
+		if (!billing) ZenvirixAndroidInApps.canBuyInApp = false;
 		Choose (tool, Holder (tool), k);
 		EngineHost.Run (.5f);
 		Assert.Equal (billing, EngineHost.AndroidCalls.Any (c => c.Method == "BuyInApp" && (string)c.Args[0] == "unlock_all_items"));

@@ -42,7 +42,6 @@ public class PlatformTests : Salon {
 	[Fact]
 	public void SpecialOfferBoughtUnlocksAllAndRemovesAds () {
 		Start (null);
-		Send ("ZenvirixAndroidInApps", "OnInAppLoad", "1#0");
 		Send ("ZenvirixAndroidInApps", "PriceForAllInApps", "remove_ads#$1#false!unlock_all_items#$2#false!special_offer#$3#false!customized_salon#$4#false");
 		EngineHost.LoadScene ("MainScene");
 		EngineHost.Frames (2);
@@ -69,7 +68,7 @@ public class PlatformTests : Salon {
 	[InlineData (false)]
 	public void UnpaidOrUnavailablePurchaseUnlocksNothing (bool storeLoaded) {
 		Start ("MainScene");
-		if (storeLoaded) Send ("ZenvirixAndroidInApps", "OnInAppLoad", "1#0");
+		if (!storeLoaded) ZenvirixAndroidInApps.canBuyInApp = false;
 		var shop = OpenShop ();
 		EngineHost.Click (shop.unlockAll);
 		EngineHost.Run (0.5f);
@@ -596,7 +595,7 @@ public class PlatformTests : Salon {
 		m.ShowMessage ("Hello");
 		var pop = m.popUpMessage.GetComponent<Menu> ();
 		Assert.True (pop.gameObject.activeSelf && pop.IsOpen);
-		Assert.Equal ("Title", m.popUpTitleText.text);
+		Assert.Equal (" ", m.popUpTitleText.text);
 		Assert.Equal ("Hello", m.popUpMessageText.text);
 		EngineHost.Click (pop.transform.Find ("AnimationHolder/Ok").GetComponent<Button> ());
 		Assert.False (pop.gameObject.activeSelf || pop.IsOpen);

@@ -78,7 +78,7 @@ public static class Art {
 		return c;
 	}
 	// Root "Canvas" and an "EventSystem" (screen-space: the stand-in fits it to the screen, 1 unit = 1 pixel). With menu: a MenuManager
-	// with a native-ad panel and Canvas/PopUps/PopUpMessage (title, message, OK), as /work/notes/menumanager.md.
+	// with a native-ad panel and Canvas/PopUps/PopUpMessage (title, message, OK).
 	public static Canvas Canvas (bool menu) {
 		var c = Ui ("Canvas");
 		var k = c.AddComponent<Canvas> ();
@@ -97,9 +97,11 @@ public static class Art {
 		m.popUpMessageText = Txt ("Message", body);
 		Btn ("Ok", body, () => m.ClosePopUpMenu (pm), 0, -150);
 	}
-	// An inactive popup (Menu + Animator) filling its parent, with child 0 "AnimationHolder".
+	// An inactive popup (Menu + Animator) filling its parent, with child 0 "AnimationHolder"; its see-through
+	// graphic catches the taps meant for what lies beneath.
 	public static GameObject Popup (string name, Transform popUps) {
 		var p = Ui (name, popUps, w: 0, active: false);
+		p.AddComponent<Image> ().color = Color.clear;
 		p.AddComponent<Animator> ();
 		p.AddComponent<Menu> ();
 		Ui ("AnimationHolder", p.transform, w: 0);

@@ -264,9 +264,9 @@ public static class PaintLevelScene {
 		var dem = s.demandPanel = Art.Popup ("PopUpDemands", pops);
 		var dh = dem.transform.GetChild (0);
 		var pd = dem.AddComponent<PopUpDemands> ();
-		pd.demandIcon1 = Art.Img ("Shape", Art.Ui ("ShapeHolder", dh, -180).transform).gameObject;
+		pd.demandIcon1 = Art.Img ("Shape", Art.Ui ("ShapeHolder", dh, 180).transform).gameObject;
 		pd.demandIcon2 = Art.Img ("Sticker", dh).gameObject;
-		pd.demandIcon3 = Art.Img ("Pattern", dh, 180).gameObject;
+		pd.demandIcon3 = Art.Img ("Pattern", dh, -180).gameObject;
 		B ("DemandClose", dh, 300, 200, pd.Close);
 		var sav = menu.popUpSavePicture = Art.Popup ("PopUpSavePicture", pops);
 		sav.AddComponent<DialogBackPressResult> ();

@@ -14,9 +14,11 @@ namespace UnityEngine {
 	}
 
 	// Every Call/CallStatic is recorded in Calls. Answers come through UnitySendMessage, on the next frame,
-	// only where the game waits for one; billing always answers unpaid.
+	// only where the game waits for one; billing always answers unpaid. As a device's store does, the first
+	// call also has the store say once that it is there and that nothing is owned.
 	public class AndroidJavaObject : IDisposable {
 		public static List<AndroidCall> Calls = new List<AndroidCall> ();
+		internal static bool storeLoaded;
 		const string Utils = "com.zenvirix.androidutils.Utils";
 		internal string target;
 
@@ -35,6 +37,7 @@ namespace UnityEngine {
 		object Handle (string method, object[] args) {
 			args = args ?? new object[0];
 			Calls.Add (new AndroidCall { Target = target, Method = method, Args = args });
+			if (!storeLoaded) { storeLoaded = true; Send ("ZenvirixAndroidInApps", "OnInAppLoad", "1#-1"); }
 			string a0 = args.Length > 0 ? Convert.ToString (args[0]) : "";
 			switch (method) {
 			case "CheckPermission": case "CheckAndRequestPermission": Send ("ZenvirixCMS", "OnPermissionStatus", "GRANTED#" + a0); break;

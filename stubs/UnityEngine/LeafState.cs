@@ -5,6 +5,7 @@ namespace UnityEngine {
 			PlayerPrefs.Reload ();
 			Random.Reseed ();
 			AndroidJavaObject.Calls.Clear ();
+			AndroidJavaObject.storeLoaded = false;
 			RenderTexture.active = null;
 			Texture2D.ResetBuiltins ();
 		}
