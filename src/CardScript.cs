@@ -87,7 +87,7 @@ public class CardScript : MonoBehaviour
             SoundManager.Instance.Play_MG1_correct();
             MemoryGameManager.hits++;
 
-            if (NailsGameManager.miniGameMode)// check mini game mode
+            if (NailsGameManager.miniGameMode && MemoryGameManager.hits == 10)// check mini game mode and a cleared board
             {
                 PlayerPrefs.SetInt("nails_mgDone", 1);
                 PlayerPrefs.SetInt("nails_mgSucess", 1);

@@ -76,6 +76,8 @@ public class FacebookNativeAd : MonoBehaviour {
             return;
 
         NativeAd nativeAd = new AudienceNetwork.NativeAd (NailsGameManager.facebookNativeAdPlacementID);
+        if (this.nativeAd != null)
+            this.nativeAd.Dispose ();
         this.nativeAd = nativeAd;
         nativeAd.RegisterGameObjectForImpression (gameObject, new Button[]{ callToActionButton});
         nativeAd.NativeAdDidLoad = delegate () {

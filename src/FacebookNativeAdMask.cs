@@ -64,12 +64,19 @@ public class FacebookNativeAdMask : MonoBehaviour {
         }
         if (nativeAd != null && nativeAd.IconImage != null)
         {
-            iconImage.sprite = nativeAd.IconImage;
+            if (iconImage != null)
+                iconImage.sprite = nativeAd.IconImage;
         }
         if (nativeAd != null && nativeAd.AdChoicesImage != null)
         {
             adChoices.SetNativeAd(nativeAd);
         }
+    }
+
+    void OnDestroy()
+    {
+        if (nativeAd != null)
+            nativeAd.Dispose();
     }
 
     /// <summary>
@@ -172,6 +179,8 @@ public class FacebookNativeAdMask : MonoBehaviour {
         title.text = string.Empty;
         callToAction.text = string.Empty;
         adChoices.ResetNativeAd();
+        if (nativeAd != null)
+            nativeAd.Dispose();
         nativeAd = new AudienceNetwork.NativeAd(NailsGameManager.facebookNativeAdPlacementID);
         nativeAd.RegisterGameObjectForImpression(gameObject, new Button[] { callToActionButton });
         nativeAd.NativeAdDidLoad = delegate ()

@@ -44,12 +44,19 @@ public class FacebookNativeAdScroll : MonoBehaviour
         }
         if (nativeAd != null && nativeAd.IconImage != null)
         {
-            iconImage.sprite = nativeAd.IconImage;
+            if (iconImage != null)
+                iconImage.sprite = nativeAd.IconImage;
         }
         if (nativeAd != null && nativeAd.AdChoicesImage != null)
         {
             adChoices.SetNativeAd(nativeAd);
         }
+    }
+
+    void OnDestroy()
+    {
+        if (nativeAd != null)
+            nativeAd.Dispose();
     }
 
     /// <summary>
@@ -76,6 +83,8 @@ public class FacebookNativeAdScroll : MonoBehaviour
         title.text = string.Empty;
         callToAction.text = string.Empty;
         adChoices.ResetNativeAd();
+        if (nativeAd != null)
+            nativeAd.Dispose ();
         nativeAd = new AudienceNetwork.NativeAd (NailsGameManager.facebookNativeAdPlacementID);
 		nativeAd.RegisterGameObjectForImpression (gameObject, new Button[]{ callToActionButton});
 		nativeAd.NativeAdDidLoad = delegate () {

@@ -51,6 +51,7 @@ public class NailPaintController : MonoBehaviour
     [HideInInspector]
     public List<GameObject> placedStickers;
     public GameObject maskObject;
+    private Texture2D maskTexture;
     public GameObject subFinger;
     public Image selectedSticker;
     public Image selectedPattern;
@@ -1098,9 +1099,10 @@ public class NailPaintController : MonoBehaviour
         positive = Color.black;
         positive.a = 1;
         trans.a = 0;
-        // Texture2D.blackTexture is a shared built-in texture; it is resized and overwritten in
-        // place here, so every caller of GenerateMask writes into the same texture object.
-        Texture2D uiSampling = Texture2D.blackTexture;
+        // The mask texture is this controller's own; each call resizes and overwrites it in place.
+        if (maskTexture == null)
+            maskTexture = new Texture2D(nailShapes[index].width, nailShapes[index].height, TextureFormat.ARGB32, false);
+        Texture2D uiSampling = maskTexture;
         uiSampling.Resize(nailShapes[index].width, nailShapes[index].height, TextureFormat.ARGB32, false);
         uiSampling.filterMode = FilterMode.Bilinear;
         for (int i = 0; i < nailShapes[index].width; i++)

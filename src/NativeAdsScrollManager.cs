@@ -30,8 +30,8 @@ public class NativeAdsScrollManager : MonoBehaviour
 
 					respawnedAd.GetComponent<FacebookNativeAdMask> ().StartCheckingVisibilityAfterDelay (0.5f);
 					respawnedAd.transform.SetSiblingIndex (i);
-					if (spacing < 0) {
-						respawnCounter = itemsHolder.childCount;
+					if (spacing < 2) {
+						respawnCounter = itemsHolder.childCount + 1;
 						break;
 					}
 

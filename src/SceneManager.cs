@@ -1224,6 +1224,7 @@ public class SceneManager : MonoBehaviour {
 		hasControl = true;
 		rt.DiscardContents();
 		Destroy(rt);
+		Destroy(texN);
 		GameObject.Find ("Canvas").GetComponent<UndoController> ().ClearSteps ();
 
 		if(!NailsGameManager.removeAds)
@@ -1680,7 +1681,7 @@ public class SceneManager : MonoBehaviour {
 				cameraTexture.SetActive (true);
 				if (webcamTexture != null)
 				{
-					if (webcamTexture.isPlaying) {
+					if (!webcamTexture.isPlaying) {
 						cameraTexture.GetComponent<Renderer> ().material.mainTexture = webcamTexture;
 						webcamTexture.Play ();
 					}

@@ -15,22 +15,26 @@ public class TakeScreenShotAndSave : MonoBehaviour {
     public GameObject CameraScreenshotPopUp;
     public GameObject[] buttons;
     public bool wpSavedPicture;
+    private Sprite lastShot;
 
     void Awake()
     {
         
         screenshotsPath = Application.persistentDataPath + "/" + directoryName;
-        albumPath = ReturnGalleryFolder() + "/" + directoryName;
+        albumPath = ReturnGalleryFolder();
+        if (albumPath != string.Empty)
+            albumPath += "/" + directoryName;
         if (!Directory.Exists(screenshotsPath))
         {
             Directory.CreateDirectory(screenshotsPath);
         }
-        if (!Directory.Exists(albumPath))
+        if (albumPath != string.Empty && !Directory.Exists(albumPath))
         {
             Directory.CreateDirectory(albumPath);
         }
         screenshotsPath += "/";
-        albumPath += "/";
+        if (albumPath != string.Empty)
+            albumPath += "/";
         wpSavedPicture = false;
 
     }
@@ -125,10 +129,17 @@ public class TakeScreenShotAndSave : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         texture.ReadPixels(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), 0, 0);
         texture.Apply(false,false);
-        Sprite sp = Sprite.Create(texture, new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2(0.5f, 0.5f), UnityEngine.Screen.height / UnityEngine.Screen.width);
+        Sprite sp = Sprite.Create(texture, new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2(0.5f, 0.5f), (float)UnityEngine.Screen.height / UnityEngine.Screen.width);
         float coef = UnityEngine.Screen.width / 360f;
         screenShotImage.rectTransform.sizeDelta = new Vector2(360, UnityEngine.Screen.height / coef);
         screenShotImage.sprite = sp;
+        // The previous shot's sprite and texture are no longer shown, so they are freed.
+        if (lastShot != null)
+        {
+            Destroy(lastShot.texture);
+            Destroy(lastShot);
+        }
+        lastShot = sp;
         byte[] bytes = texture.EncodeToPNG();
         fileName = "DressUp " + dateTime + ".png";
         File.WriteAllBytes(screenshotsPath + fileName, bytes);

@@ -31,6 +31,7 @@ public class UndoController : MonoBehaviour {
 	{
 		if (step != null && steps != null) {
 			steps.Push (step);
+			redoSteps.Clear ();
 		} else {
 			Debug.Log ("ERROR!");
 		}

@@ -361,6 +361,10 @@ public class FlowTests : Salon {
 		EngineHost.Run (0.6f);
 		Assert.All (mg.cards, c => Assert.Same (mg.backImage, c.GetComponent<SpriteRenderer> ().sprite));
 		Assert.Equal (0, MemoryGameManager.hits);
+		foreach (var c in mg.cards.Where (c => c.index == a.index)) Flip (c);
+		EngineHost.Run (0.6f);
+		Assert.Equal (1, MemoryGameManager.hits);
+		Assert.Equal (0, PlayerPrefs.GetInt ("nails_mgSucess"));
 		PlayMemory (true);
 		mg = MemoryGameManager.memoryGameManager;
 		Assert.Equal (10, MemoryGameManager.hits);

@@ -394,6 +394,12 @@ public class LevelTests : Salon {
 		Assert.False (File.Exists (ts.lastImageName));
 		Press ("ShotClose");
 		Assert.False (ts.CameraScreenshotPopUp.activeSelf);
+		var first = ts.screenShotImage.sprite;
+		var firstTexture = first.texture;
+		ts.TakeShot ();
+		EngineHost.Run (.7f);
+		Assert.True (first == null && firstTexture == null);
+		Assert.NotNull (ts.screenShotImage.sprite);
 		var path = Path.Combine (Application.persistentDataPath, "d.png");
 		Menus.popUpSavePicture.GetComponent<DialogSavePictureManager> ().SavePicture (Art.Texture (8, 4), path);
 		var t = new Texture2D (2, 2);
@@ -411,6 +417,10 @@ public class LevelTests : Salon {
 		Assert.Same (Scene.fingerNails[1].GetComponent<Renderer> ().material.mainTexture, Scene.cameraFingerNails[1].GetComponent<Renderer> ().material.mainTexture);
 		Press ("Toggle");
 		Assert.True (Scene.isFilming);
+		Press ("Toggle");
+		Assert.False (Scene.webcamTexture.isPlaying);
+		Press ("Toggle");
+		Assert.True (Scene.isFilming && Scene.webcamTexture.isPlaying);
 		Press ("Shoot");
 		Assert.False (Scene.isFilming || Scene.webcamTexture.isPlaying);
 		Assert.IsType<Texture2D> (Scene.cameraTexture.GetComponent<Renderer> ().material.mainTexture);

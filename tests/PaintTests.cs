@@ -46,6 +46,8 @@ public class PaintTests : Salon {
 		Assert.True (Scene.toolPanelLeft.activeSelf && Paint.HasControl && Engine.drawEnabled);
 		Assert.Equal (0, Painted ());
 		Assert.Equal (0, Engine.selectedBrush);
+		Assert.NotSame (Texture2D.blackTexture, Engine.maskTex);
+		Assert.Equal (4, Texture2D.blackTexture.width);
 		Assert.Empty (EngineHost.Errors);
 	}
 
@@ -251,6 +253,11 @@ public class PaintTests : Salon {
 		Assert.Equal (Paint.palette[15], Pixel (128, 128));
 		EngineHost.Click (Buttons["Redo"]);
 		Assert.Equal (Paint.palette[95], Pixel (128, 128));
+		EngineHost.Click (Buttons["Undo"]);
+		Stroke (.3f);
+		EngineHost.Click (Buttons["Redo"]);
+		Assert.Equal (Paint.palette[15], Pixel (128, 128));
+		Assert.Equal (Paint.palette[95], Pixel (128, 77));
 	}
 
 	// The replay loads each step's own pattern; after undo or redo the next stroke paints the selected one.

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -222,6 +223,10 @@ public class PlatformTests : Salon {
 	}
 
 	// ---- J36 native ads ----
+	// The ad a panel holds now, and whether the ad stand-in was told to dispose of it.
+	static NativeAd AdOf (Component panel) { return (NativeAd)panel.GetType ().GetField ("nativeAd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (panel); }
+	static bool Disposed (NativeAd ad) { return (bool)typeof (NativeAd).GetField ("disposed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (ad); }
+
 	[Fact]
 	public void NativeAdLoadsRefreshesEvery15sAndStopsAfterNoFill () {
 		NativeAd.ServeNext ("Salon Pro", "Install");
@@ -231,9 +236,12 @@ public class PlatformTests : Salon {
 		Assert.True (view.activeSelf);
 		Assert.Equal ("Salon Pro", fb.title.text);
 		Assert.Equal ("Install", fb.callToAction.text);
+		var first = AdOf (fb);
 		NativeAd.ServeNext ("Nails 2", "Play");
 		EngineHost.Run (15.5f, .25f);
 		Assert.Equal ("Nails 2", fb.title.text);
+		Assert.True (Disposed (first));
+		Assert.False (Disposed (AdOf (fb)));
 		EngineHost.Run (15, .25f);
 		Assert.False (view.activeSelf);
 		int loads = Ad.GetComponents<NativeAdHandler> ().Length;
@@ -257,6 +265,7 @@ public class PlatformTests : Salon {
 		var h = ad.GetComponent<NativeAdScrollItemHelper> ();
 		GameObject view = ad.GetChild (0).gameObject, placeholder = ad.GetChild (1).gameObject;
 		float y = ad.position.y - w.decorateSalonPopup.transform.position.y;
+		NativeAd shown = null;
 		for (int pass = 0; pass < 2; pass++) {
 			EngineHost.Run (1, .1f);
 			Assert.False (view.activeSelf || fb.enabled || h.visible);
@@ -268,11 +277,26 @@ public class PlatformTests : Salon {
 			Assert.True (view.activeSelf && fb.enabled && h.visible);
 			Assert.False (placeholder.activeSelf);
 			Assert.Equal ("Chairs", mask.title.text);
+			if (shown != null) Assert.True (Disposed (shown));
+			shown = AdOf (mask);
 			NativeAd.ServeNext ("Later", "Get");
 			EngineHost.Run (15, .25f);
 			Assert.Equal ("Later", mask.title.text);
 			items.anchoredPosition += new Vector2 (0, y = 500);
 		}
+		Assert.Empty (EngineHost.Errors);
+		UnityEngine.Object.Destroy (ad.gameObject);
+		EngineHost.Frame ();
+		Assert.True (Disposed (AdOf (mask)));
+	}
+
+	[Fact]
+	public void ScrollManagerWithoutRoomForASpacingAddsOneAd () {
+		Start ("WaitingRoom");
+		var w = G ("Canvas").GetComponent<WaitingRoomController> ();
+		w.decorateSalonPopup.GetComponent<NativeAdsScrollManager> ().spacing = 0;
+		w.OpenDecorateSalon ();
+		Assert.Equal (25, w.decorateSalonItemsHolder.transform.childCount);
 		Assert.Empty (EngineHost.Errors);
 	}
 
@@ -302,6 +326,13 @@ public class PlatformTests : Salon {
 		EngineHost.Frame ();
 		Assert.False (g.transform.GetChild (0).gameObject.activeSelf);
 		Assert.True (g.transform.GetChild (1).gameObject.activeSelf);
+		var seen = AdOf (ad);
+		g.GetComponent<SpriteRenderer> ().enabled = true;
+		EngineHost.Frame ();
+		Assert.True (Disposed (seen));
+		UnityEngine.Object.Destroy (g);
+		EngineHost.Frame ();
+		Assert.True (Disposed (AdOf (ad)));
 	}
 
 	// ---- J37 daily reward ----
