@@ -14,7 +14,7 @@ public class FlowTests : Salon {
 	static void Serve () { foreach (var c in NailsGameManager.customers) c.state = 1; }
 	static void Day (int cycle) { NailsGameManager.cycle = cycle; NailsGameManager.GenerateCycle (); }
 
-	// J1
+	// intro
 	[Fact]
 	public void IntroFillsTheBarAndLoadsSplash () {
 		Boot ();
@@ -53,7 +53,7 @@ public class FlowTests : Salon {
 		Assert.Contains (EngineHost.AndroidCalls, c => c.Method == "AppStartFinished");
 	}
 
-	// J2
+	// intro loading and preload
 	[Fact]
 	public void IntroLoadingLoadsSplashAfterItsTime () {
 		var l = new GameObject ("IntroLoading").AddComponent<IntroLoading> ();
@@ -77,7 +77,7 @@ public class FlowTests : Salon {
 		Assert.Equal (scene, Scene);
 	}
 
-	// J3
+	// progress
 	[Fact]
 	public void FreshStartBooksTheTutorialDayFromTheItemsConfiguration () {
 		Boot ();
@@ -152,7 +152,7 @@ public class FlowTests : Salon {
 		}
 	}
 
-	// J4
+	// waiting room
 	[Fact]
 	public void SalonSeatsTheDayPromptsOneAndTurnsTheDayWhenAllAreServed () {
 		Boot ();
@@ -236,7 +236,7 @@ public class FlowTests : Salon {
 		Assert.Equal ("MainScene", Scene);
 	}
 
-	// J5
+	// customer
 	[Theory]
 	[InlineData (0, 0, "NailPaintLevel")]
 	[InlineData (1, 5, "FeetNailPaintLevel")]
@@ -271,7 +271,7 @@ public class FlowTests : Salon {
 		Assert.Equal (level, Scene);
 	}
 
-	// J6
+	// salon decoration
 	[Fact]
 	public void UnlockedDecorationsDressTheRoomAndComeBackOnTheNextVisit () {
 		Boot ();
@@ -328,7 +328,7 @@ public class FlowTests : Salon {
 		Assert.False (Find<Button> ("Canvas/PopUps/PopUpShop/AnimationHolder/CustomizeSalon").interactable);
 	}
 
-	// J31
+	// memory game
 	static void Flip (CardScript c) { EngineHost.Tap (Camera.main.WorldToScreenPoint (c.transform.position)); }
 	static MemoryGameManager PlayMemory (bool salon) {
 		NailsGameManager.miniGameMode = salon;
@@ -397,7 +397,7 @@ public class FlowTests : Salon {
 		Assert.True (Called ("ShowInterstitial", "6"));
 	}
 
-	// J32
+	// hidden-object mini game
 	[Theory]
 	[InlineData (true, 5, "WaitingRoom")]
 	[InlineData (false, 10000, "MainScene")]
@@ -433,7 +433,7 @@ public class FlowTests : Salon {
 		Assert.False (hog.isPaused || popup.activeSelf);
 	}
 
-	// J33
+	// mini-game native ad placement
 	[Theory]
 	[InlineData (1920, 1080, 1f, 143.8f, 215.91f)]
 	[InlineData (2048, 1536, .7f, 100f, 153f)]

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PaintLevelScene;
 
-// J20–J30: save, back, demands, copy, leave and score, tutorials, item buttons, video unlock, pictures, filming, back key.
+// Save, back, demands, copy, leave and score, tutorials, item buttons, video unlock, pictures, filming, back key.
 public class LevelTests : Salon {
 
 	static Customer Cust { get { return NailsGameManager.customers[0]; } }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PaintLevelScene;
 
-// J7–J19: the nail editor of the paint level, driven by taps, drags and button clicks.
+// The nail editor of the paint level, driven by taps, drags and button clicks.
 public class PaintTests : Salon {
 
 	static void Pick (int finger = 0, int mode = 0) {

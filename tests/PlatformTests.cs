@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J34-J42: purchases, CMS, native ads, daily reward, cross promotion, sound, fake loading, menus, helpers.
+// Purchases, CMS, native ads, daily reward, cross promotion, sound, fake loading, menus, helpers.
 public class PlatformTests : Salon {
 	static GameObject G (string n) { return GameObject.Find (n); }
 	static MenuManager Menu { get { return G ("Canvas").GetComponent<MenuManager> (); } }
@@ -39,7 +39,7 @@ public class PlatformTests : Salon {
 	static Button Btn (InAppMenu m, string field) { return (Button)typeof (InAppMenu).GetField (field).GetValue (m); }
 	static bool Locked (List<Item> l, int type) { return l.Exists (i => i.type == type); }
 
-	// ---- J34 in-app purchases ----
+	// ---- in-app purchases ----
 	[Fact]
 	public void SpecialOfferBoughtUnlocksAllAndRemovesAds () {
 		Start (null);
@@ -124,7 +124,7 @@ public class PlatformTests : Salon {
 		Assert.False (shop.unlockAll.interactable || shop.costumizeSalon.interactable);
 	}
 
-	// ---- J35 CMS ----
+	// ---- CMS ----
 	[Fact]
 	public void PermissionRequestIsAnsweredByTheNativeSide () {
 		Start (null);
@@ -222,7 +222,7 @@ public class PlatformTests : Salon {
 		Assert.Equal (1, Calls ("getValueFromServer", "10"));
 	}
 
-	// ---- J36 native ads ----
+	// ---- native ads ----
 	// The ad a panel holds now, and whether the ad stand-in was told to dispose of it.
 	static NativeAd AdOf (Component panel) { return (NativeAd)panel.GetType ().GetField ("nativeAd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (panel); }
 	static bool Disposed (NativeAd ad) { return (bool)typeof (NativeAd).GetField ("disposed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (ad); }
@@ -335,7 +335,7 @@ public class PlatformTests : Salon {
 		Assert.True (Disposed (AdOf (ad)));
 	}
 
-	// ---- J37 daily reward ----
+	// ---- daily reward ----
 	static DateTime OtherDay (int months = 0, int years = 0) {
 		var d = DateTime.Now.AddMonths (-months).AddYears (-years);
 		return d.AddDays (d.Day == 1 ? 1 : -1);
@@ -397,7 +397,7 @@ public class PlatformTests : Salon {
 		Assert.Equal (awarded < 10 ? "New item unlocked, enter now to get it!" : "Your nails waits you!", Notice ());
 	}
 
-	// ---- J38 cross promotion, served by a local HTTP server ----
+	// ---- cross promotion, served by a local HTTP server ----
 	const string P = "/content/CrossPromotionUnity/Android/";
 	static string App (string id) { return "https://play.google.com/store/apps/details?id=" + id; }
 	static byte[] Png (int w) { return Art.Texture (w, w / 2 + 1).EncodeToPNG (); }
@@ -538,7 +538,7 @@ public class PlatformTests : Salon {
 		Assert.False (CrossPromotion.offerwallInitialized);
 	}
 
-	// ---- J39 sound ----
+	// ---- sound ----
 	const string Sounds = "MG2Music miniGame2_theme,MG1Music miniGame1_theme,MGT1_Time miniGame1_time,MG1_Wrong miniGame1_wrong,MG1_correct miniGame1_correct,SavePicture savePicture,TakePicture takePicture,DryLamp dryLamp,ClipperApply clipperApply,StickerApply stickerApply,CopyDesign copyDesign,DeleteDesign deleteDesign,Brush brushSound,Error errorSound,UnlockedItems unlockedItems,PopUpClose popupHide,PopupShow popupShow,ButtonClick buttonClick,MenuMusic menuMusic,GameplayMusic gameplayMusic";
 	static AudioSource Src (string f) { return (AudioSource)typeof (SoundManager).GetField (f).GetValue (SoundManager.Instance); }
 	static IEnumerable<string> SourceNames { get { return typeof (SoundManager).GetFields ().Where (f => f.FieldType == typeof (AudioSource)).Select (f => f.Name); } }
@@ -588,7 +588,7 @@ public class PlatformTests : Salon {
 		Assert.Equal (clickPlays, sm.buttonClick.isPlaying);
 	}
 
-	// ---- J40 fake loading ----
+	// ---- fake loading ----
 	[Fact]
 	public void FakeLoadingShowsOnResumeUntilTimerOrCallback () {
 		Start ("MainScene");
@@ -617,7 +617,7 @@ public class PlatformTests : Salon {
 		Assert.Equal (2, Calls ("CMSLoadingHidden"));
 	}
 
-	// ---- J41 menus ----
+	// ---- menus ----
 	[Fact]
 	public void MenuManagerOpensAndClosesTheMessagePopup () {
 		Start ("MainScene");
@@ -657,7 +657,7 @@ public class PlatformTests : Salon {
 		Assert.Empty (EngineHost.Errors);
 	}
 
-	// ---- J42 helpers ----
+	// ---- helpers ----
 	[Fact]
 	public void HelpersFormatClampScaleAndRotate () {
 		Assert.Equal ("<b><i><size=3><color=red>x</color></size></i></b>", "x".Colored (Colors.red).Sized (3).Italics ().Bold ());
