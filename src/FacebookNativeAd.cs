@@ -65,7 +65,7 @@ public class FacebookNativeAd : MonoBehaviour {
     }
 
     void OnDestroy () {
-		if (!!nativeAd) {
+		if (nativeAd) {
 			nativeAd.Dispose ();
 		}
     }

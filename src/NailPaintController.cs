@@ -570,12 +570,12 @@ public class NailPaintController : MonoBehaviour
                     // Stickers are spread along z from 0 toward -0.4 so later ones sit in front;
                     // with three stickers already placed f is 0.1 and the new fourth one lands at
                     // z = -0.3.
-                    float f = (0.4f) / ((float)placedStickers.Count + 1);
+                    float f = (0.4f) / (placedStickers.Count + 1);
                     placedStickers.Add(g);
                     // All placed stickers are restacked each time, because f shrinks as the count
                     // grows and earlier depths must be recomputed.
                     for (int i = 0; i < placedStickers.Count; i++)
-                        placedStickers[i].transform.position = new Vector3(placedStickers[i].transform.position.x, placedStickers[i].transform.position.y, -(f * (float)i));
+                        placedStickers[i].transform.position = new Vector3(placedStickers[i].transform.position.x, placedStickers[i].transform.position.y, -(f * i));
                     selectedSticker.overrideSprite = stickers[index];
                     paintEngine.drawEnabled = false;
                     stickersPanelOpen = false;

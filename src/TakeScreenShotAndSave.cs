@@ -72,8 +72,7 @@ public class TakeScreenShotAndSave : MonoBehaviour {
                     {
                         AndroidJavaObject utils = unityUtils.CallStatic<AndroidJavaObject>("CreateInstance");
                         utils.Call("setContext", currentActivity);
-                        string galleryFolder = utils.Call<string>("returnGalleryFolder");
-                        return galleryFolder;
+                        return utils.Call<string>("returnGalleryFolder");
                     }
                 }
             }

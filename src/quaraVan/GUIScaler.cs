@@ -10,10 +10,10 @@ namespace quaraVan
 
 		void Awake ()
 		{
-			float ratio = 1f / (float)BASE_HEIGHT; //  generate ratio (for 800x480, 0.0020833)
+			float ratio = 1f / BASE_HEIGHT; //  generate ratio (for 800x480, 0.0020833)
 			// Scale follows screen height only. At 960 pixels high the ratio is 2, so a 20-pixel
 			// inset becomes 40.
-			float pixelratio = (float)Screen.height * ratio * scaleAdjust; // pixel ratio for this resolution and screensize
+			float pixelratio = Screen.height * ratio * scaleAdjust; // pixel ratio for this resolution and screensize
 
 			// if its attached to guitexture
 			if (this.GetComponent<GUITexture> () != null) {
