@@ -198,16 +198,16 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// time is the volume drop per frame, not a duration. The original volume is restored after
+	/// step is the volume drop per frame, not a duration. The original volume is restored after
 	/// stopping, so the next Play starts at the usual level.
 	/// </summary>
-	IEnumerator FadeOut (AudioSource sound, float time ) {
+	IEnumerator FadeOut (AudioSource sound, float step ) {
 		float originalVolume = sound.volume;
 		// Exact comparison ends the loop because MoveTowards lands exactly on 0.
 		while (sound.volume != 0f)
 		{
 			// Lower the volume towards 0 by the given step each frame.
-			sound.volume = Mathf.MoveTowards(sound.volume, 0f, time);
+			sound.volume = Mathf.MoveTowards(sound.volume, 0f, step);
 			yield return null;
 		}
 		sound.Stop ();

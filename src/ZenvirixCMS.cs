@@ -161,7 +161,7 @@ public class ZenvirixCMS : MonoBehaviour {
 
 		var msgSplit = msg.Split ('#');
 
-		var valueType = msgSplit [0];
+		var value = msgSplit [0];
 		var option_ID = msgSplit [1];
 		var field_ID = msgSplit [2];
 
@@ -171,7 +171,7 @@ public class ZenvirixCMS : MonoBehaviour {
 			switch (field_ID) {
 
 			case "83":
-				Debug.Log("Procitana vrednost sa servera je: " + valueType + " , za optionID: " + option_ID + " , za fieldID: " + field_ID);
+				Debug.Log("Procitana vrednost sa servera je: " + value + " , za optionID: " + option_ID + " , za fieldID: " + field_ID);
 				break;
 			default:
 				Debug.Log("GRESKA. Lose prosledjena field_ID f-ji ReturnedValueFromServer iz Native dela");
