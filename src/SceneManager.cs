@@ -1049,7 +1049,7 @@ public class SceneManager : MonoBehaviour {
 		yield return new WaitForEndOfFrame ();
 
 		// The source rect starts at the left edge of a centred square, rt.width/2 - rt.height/2.
-		// On a 1920x1080 screen that is x=420, which matches the square size of tex. Rect's third
+		// On a 1920x1080 screen that is x=420, so tex gets the square in the middle. Rect's third
 		// argument is a width, and any part of it past the square is not copied into tex.
 		tex.ReadPixels (new Rect (rt.width / 2 - rt.height / 2, 0, rt.width / 2 + rt.height / 2, rt.height), 0, 0, false);
 
