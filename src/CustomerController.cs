@@ -121,8 +121,8 @@ public class CustomerController : MonoBehaviour {
 				// level.
 				NailsGameManager.selectedCustomer = index;
 				NailsGameManager.CleanDoneCustomers ();
-				GameObject canvas = GameObject.Find ("Canvas/RoomSalon/CustomersButtonHolder");
-				canvas.SetActive(false);
+				GameObject customersButtonHolder = GameObject.Find ("Canvas/RoomSalon/CustomersButtonHolder");
+				customersButtonHolder.SetActive(false);
 				// Other clients and the shop and back buttons are locked so nothing else can start
 				// during the 3 s door wait.
 				for (int i = 0; i < costumers.Length; i++) {

@@ -226,7 +226,7 @@ public class SceneManager : MonoBehaviour {
 		ZenvirixCMS.Instance.CheckForPermission ("CAMERA");
 		ZenvirixCMS.Instance.CheckForPermission ("STORAGE");
 
-		string newPath = string.Empty;
+		string deviceName = string.Empty;
 		WebCamDevice[] devices = WebCamTexture.devices;
 		for (int i = 0; i < devices.Length; i++) 
 		{
@@ -234,11 +234,11 @@ public class SceneManager : MonoBehaviour {
 			// faces the front, webcamTexture stays null, and the filming code checks for null
 			// before using it.
 			if (!devices[i].isFrontFacing)
-				newPath = devices[i].name;
+				deviceName = devices[i].name;
 		}
 
-		if (!string.IsNullOrEmpty(newPath))	
-			webcamTexture = new WebCamTexture(newPath, 640, 480, 30);
+		if (!string.IsNullOrEmpty(deviceName))	
+			webcamTexture = new WebCamTexture(deviceName, 640, 480, 30);
 	}
 
 
@@ -1402,11 +1402,11 @@ public class SceneManager : MonoBehaviour {
 
 					// This copies the current webcam frame into a still texture, so the captured
 					// hand stays visible after the webcam stops.
-					Texture2D rotatedTex = new Texture2D (webcamTexture.width, webcamTexture.height);
-					rotatedTex.SetPixels (webcamTexture.GetPixels());
+					Texture2D stillTex = new Texture2D (webcamTexture.width, webcamTexture.height);
+					stillTex.SetPixels (webcamTexture.GetPixels());
 
-					rotatedTex.Apply ();
-					cameraTexture.GetComponent<MeshRenderer> ().material.mainTexture = rotatedTex;
+					stillTex.Apply ();
+					cameraTexture.GetComponent<MeshRenderer> ().material.mainTexture = stillTex;
 					webcamTexture.Stop ();
 				}
 			}
